@@ -155,6 +155,8 @@ namespace updater
 				if (File.Exists(appname))
 				{
 					prSignage = Process.Start(appname);
+					prSignage.EnableRaisingEvents = true;
+					prSignage.Exited += prSignage_Exited;
 
 					logs.WriteLog("Application started!", WriteToFile.logTypes.LogWatchdog);
 				}

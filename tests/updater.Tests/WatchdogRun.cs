@@ -48,9 +48,14 @@ namespace updater.Tests
 			return Path.Combine(Folder, "logs", "Watchdog", "log" + DateTime.Now.ToString("yyyyMMdd") + ".log");
 		}
 
+		public string[] LogLines()
+		{
+			return ReadShared(LogPath()).Split('\n');
+		}
+
 		public int LogCount(string text)
 		{
-			return ReadShared(LogPath()).Split('\n').Count(line => line.Contains(text));
+			return LogLines().Count(line => line.Contains(text));
 		}
 
 		public static bool WaitFor(Func<bool> done, int seconds)

@@ -90,7 +90,7 @@ namespace updater.Tests
 				run.Start();
 				Assert.True(WatchdogRun.WaitFor(() => run.Starts().Length >= 2, 20));
 				// The launch's own check, then three that find it hung: the third kills it.
-				string[] lines = File.ReadAllLines(run.LogPath());
+				string[] lines = run.LogLines();
 				int killed = Array.FindIndex(lines, line => line.Contains("Application not responding!"));
 				Assert.Equal(4, lines.Take(killed).Count(line => line.Contains("player not responding")));
 				Assert.Equal(0, run.LogCount("error on checking"));
@@ -104,7 +104,7 @@ namespace updater.Tests
 			{
 				run.Start();
 				Assert.True(WatchdogRun.WaitFor(() => run.LogCount("Watchdog started!") > 0, 15));
-				string line = File.ReadAllLines(run.LogPath()).First(l => l.Contains("Watchdog started!"));
+				string line = run.LogLines().First(l => l.Contains("Watchdog started!"));
 				Assert.Matches("^" + Regex.Escape("[" + DateTime.Today + " ") + @"\d\d:\d\d:\d\d \S*\]: Watchdog started!\r?$", line);
 			}
 		}

@@ -46,18 +46,18 @@ public class WriteToFile
 				break;
 
 		}
-       //Create the directory,
-		if (!Directory.Exists(strPath()+ subf))
-            Directory.CreateDirectory(strPath() + subf);
-
         try
         {
+			//Create the directory,
+			if (!Directory.Exists(strPath()+ subf))
+				Directory.CreateDirectory(strPath() + subf);
+
 			string strLogText=null;
 			// One file per type per day, for example Watchdog\log20240131.log, named by the local
 			// date.
 			string strPathName = strPath() + subf + "\\log" + DateTime.Now.ToString("yyyyMMdd") + ".log";
 
-			strLogText = "[" + DateTime.Today.ToString() + " " + DateTime.Now.ToString("HH:mm:ss tt") + "]: " + strLog + "\r\n";     
+			strLogText = "[" + DateTime.Today.ToShortDateString() + " " + DateTime.Now.ToString("HH:mm:ss") + "]: " + strLog + "\r\n";     
 
 			//Create a File object appender
 			FileInfo fileInfo = new FileInfo(strPathName);
@@ -66,9 +66,15 @@ public class WriteToFile
 			StreamWriter logSw = fileInfo.AppendText();
 
 
-			logSw.WriteLine(strLogText);
-			logSw.Flush();
-			logSw.Close();
+			try
+			{
+				logSw.WriteLine(strLogText);
+				logSw.Flush();
+			}
+			finally
+			{
+				logSw.Close();
+			}
 			
 			logSw = null;
 			fileInfo = null;

@@ -144,10 +144,10 @@ namespace updater
 				moveDirectoryFiles(updateFolder, Application.StartupPath + "\\");
 
 
-				if (Directory.Exists(updateFolder))
+				if (Directory.Exists(updateFolder) && Directory.GetFiles(updateFolder, "*", SearchOption.AllDirectories).Length == 0)
 				{
-					// Any file that failed to move is lost here, since the whole update folder is
-					// deleted anyway.
+					// Deleted only once every file has moved; a file that failed to move stays for the
+					// next launch.
 					Directory.Delete(updateFolder, true);
 				}
 
@@ -189,6 +189,8 @@ namespace updater
 			{
 
 				//if process not responding
+				if (prSignage != null)
+					prSignage.Refresh();
 				if (prSignage == null || !prSignage.Responding)
 				{
 					label1.BackColor = Color.Red;
@@ -333,14 +335,16 @@ namespace updater
 					{
 						string tst = ex.ToString();
 
+						logs.WriteLog(string.Format("moving folder {0} error:{1}", fileNameD, ex.Message), WriteToFile.logTypes.LogWatchdog);
 						// Ignore exceptions while moving files
 					}
 				}
 
 			
 			}
-			catch (Exception)
+			catch (Exception ex)
 			{
+				logs.WriteLog(string.Format("moving director files error:{0}", ex.Message), WriteToFile.logTypes.LogWatchdog);
 			}
 
 		}

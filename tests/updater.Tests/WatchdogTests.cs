@@ -53,6 +53,17 @@ namespace updater.Tests
 				Assert.Equal("inner", File.ReadAllText(Path.Combine(run.Folder, "sub", "inner.txt")));
 				Assert.False(Directory.Exists(Path.Combine(run.Folder, "update")));
 			}
+			// A file that cannot move, here onto a folder of its name, stays in the update folder.
+			using (var run = new WatchdogRun(Settings))
+			{
+				Directory.CreateDirectory(Path.Combine(run.Folder, "data"));
+				Directory.CreateDirectory(Path.Combine(run.Folder, "update"));
+				File.WriteAllText(Path.Combine(run.Folder, "update", "data"), "new");
+				run.WritePlayer("player.sh", true);
+				run.Start();
+				Assert.True(WatchdogRun.WaitFor(() => run.Starts().Length > 0, 15));
+				Assert.Equal("new", File.ReadAllText(Path.Combine(run.Folder, "update", "data")));
+			}
 		}
 
 		[Fact]
@@ -105,7 +116,15 @@ namespace updater.Tests
 				run.Start();
 				Assert.True(WatchdogRun.WaitFor(() => run.LogCount("Watchdog started!") > 0, 15));
 				string line = run.LogLines().First(l => l.Contains("Watchdog started!"));
-				Assert.Matches("^" + Regex.Escape("[" + DateTime.Today + " ") + @"\d\d:\d\d:\d\d \S*\]: Watchdog started!\r?$", line);
+				Assert.Matches("^" + Regex.Escape("[" + DateTime.Today.ToShortDateString() + " ") + @"\d\d:\d\d:\d\d\]: Watchdog started!\r?$", line);
+			}
+			// A logs folder that cannot be made, here because a file stands in its place, stops no start.
+			using (var run = new WatchdogRun(Settings))
+			{
+				File.WriteAllText(Path.Combine(run.Folder, "logs"), "");
+				run.WritePlayer("player.sh", true);
+				run.Start();
+				Assert.True(WatchdogRun.WaitFor(() => run.Starts().Length > 0, 15));
 			}
 		}
 

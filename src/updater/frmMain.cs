@@ -305,8 +305,6 @@ namespace updater
 					}
 					catch (Exception ex)
 					{
-						string str = ex.ToString();
-
 						logs.WriteLog(string.Format("moving file {0} error:{1}", fileName,ex.Message), WriteToFile.logTypes.LogWatchdog);
 						// Ignore exceptions while moving files
 
@@ -314,7 +312,7 @@ namespace updater
 				}
 
 
-				string fileNameD; ;
+				string fileNameD;
 				foreach (string d in Directory.GetDirectories(stSourcePath))
 				{
 					fileNameD = Path.GetFileName(d);
@@ -333,8 +331,6 @@ namespace updater
 					}
 					catch (Exception ex)
 					{
-						string tst = ex.ToString();
-
 						logs.WriteLog(string.Format("moving folder {0} error:{1}", fileNameD, ex.Message), WriteToFile.logTypes.LogWatchdog);
 						// Ignore exceptions while moving files
 					}

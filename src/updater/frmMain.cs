@@ -312,26 +312,26 @@ namespace updater
 				}
 
 
-				string fileNameD;
+				string folderName;
 				foreach (string d in Directory.GetDirectories(stSourcePath))
 				{
-					fileNameD = Path.GetFileName(d);
+					folderName = Path.GetFileName(d);
 
 					try
 					{
-						if (!Directory.Exists(Path.Combine(stDestPath, fileNameD)))
+						if (!Directory.Exists(Path.Combine(stDestPath, folderName)))
 						{
-							Directory.CreateDirectory(Path.Combine(stDestPath, fileNameD));
+							Directory.CreateDirectory(Path.Combine(stDestPath, folderName));
 						}
 
 						// Subfolders are handled recursively, and the destination folder is
 						// created first.
-						moveDirectoryFiles(Path.Combine(stSourcePath, fileNameD), Path.Combine(stDestPath, fileNameD));
+						moveDirectoryFiles(Path.Combine(stSourcePath, folderName), Path.Combine(stDestPath, folderName));
 
 					}
 					catch (Exception ex)
 					{
-						logs.WriteLog(string.Format("moving folder {0} error:{1}", fileNameD, ex.Message), WriteToFile.logTypes.LogWatchdog);
+						logs.WriteLog(string.Format("moving folder {0} error:{1}", folderName, ex.Message), WriteToFile.logTypes.LogWatchdog);
 						// Ignore exceptions while moving files
 					}
 				}

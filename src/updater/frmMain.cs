@@ -38,7 +38,7 @@ namespace updater
 			initSettings();
 		}
 
-		private void Form1_Load(object sender, EventArgs e)
+		private void frmMain_Load(object sender, EventArgs e)
 		{
 			CheckForIllegalCrossThreadCalls = false;
 		}
@@ -89,7 +89,7 @@ namespace updater
 			interval = Convert.ToInt32(myini.ReadString("SETTINGS", "INTERVAL", "2"));
 			timer1.Interval = interval * 1000;
 
-			FormClosing += Form1_FormClosing;
+			FormClosing += frmMain_FormClosing;
 			notifyIcon1.Click += notifyIcon1_Click;
 
 			logs.WriteLog("Watchdog started!", WriteToFile.logTypes.LogWatchdog);
@@ -112,7 +112,7 @@ namespace updater
 		}
 
 
-		private void Form1_FormClosing(object sender, FormClosingEventArgs e)
+		private void frmMain_FormClosing(object sender, FormClosingEventArgs e)
 		{
 
 

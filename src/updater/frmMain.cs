@@ -204,7 +204,7 @@ namespace updater
 					label1.ForeColor = Color.White;
 				}
 
-				Process prCurrent = new Process();
+				Process prCurrent;
 				try
 				{
 					// When prSignage is null this throws too, so the first call after startup

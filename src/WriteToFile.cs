@@ -12,7 +12,7 @@ public class WriteToFile
 		LogAnnounces = 2,
 		LogNormal = 3,
 		LogWatchdog = 4
-    } ;
+    }
 
     //Get the LOG Path
     private string strPath()
@@ -52,12 +52,11 @@ public class WriteToFile
 			if (!Directory.Exists(strPath()+ subf))
 				Directory.CreateDirectory(strPath() + subf);
 
-			string strLogText=null;
 			// One file per type per day, for example Watchdog\log20240131.log, named by the local
 			// date.
 			string strPathName = strPath() + subf + "\\log" + DateTime.Now.ToString("yyyyMMdd") + ".log";
 
-			strLogText = "[" + DateTime.Today.ToShortDateString() + " " + DateTime.Now.ToString("HH:mm:ss") + "]: " + strLog + "\r\n";     
+			string strLogText = "[" + DateTime.Today.ToShortDateString() + " " + DateTime.Now.ToString("HH:mm:ss") + "]: " + strLog + "\r\n";     
 
 			//Create a File object appender
 			FileInfo fileInfo = new FileInfo(strPathName);
@@ -75,10 +74,6 @@ public class WriteToFile
 			{
 				logSw.Close();
 			}
-			
-			logSw = null;
-			fileInfo = null;
-			
 
 		}
 		catch (Exception)
